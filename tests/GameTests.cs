@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.Game.Core;
 using Assets.Scripts.Game.UI;
@@ -167,10 +168,13 @@ public class GameTests
     [Fact]
     public void HittingAWallEndsTheRunAndBringsBackTheMenu()
     {
+        var log = new StringWriter();
+        Console.SetOut(log);
         Play();
         Crash();
 
         Assert.Equal(GameState.GameOver, GameManager.inst._gameState);
+        Assert.Contains("sound UI/GameOver", log.ToString());
         Assert.Same(GameManager.inst.transform, Car.inst._leftTrailTransform.parent);
         Assert.Same(GameManager.inst.transform, Car.inst._rightTrailTransform.parent);
         Assert.False(GameManager.inst._audio.isPlaying);
@@ -182,6 +186,7 @@ public class GameTests
         Assert.True(MenuUI.inst._isShow);
         Assert.False(MainUI.inst._isShow);
         Assert.Equal(ScreenState.Menu, GameManager.inst._screenState);
+        Assert.Contains("ad dialog ad_rand_gameover", log.ToString());
     }
 
     [Fact]
