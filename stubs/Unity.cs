@@ -434,7 +434,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit { distance = maxDistance };
-            foreach (var box in Host.Boxes().Where(b => (layerMask & (1 << b.gameObject.layer)) != 0).ToArray())
+            foreach (var box in Host.Boxes().Where(b => (layerMask & (1 << b.gameObject.layer)) != 0))
             {
                 box.World(out var c, out var axes, out var half);
                 float near = float.NegativeInfinity, far = float.PositiveInfinity;
@@ -544,8 +544,6 @@ namespace UnityEngine
                 foreach (var b in boxes.Where(b => b != a))
                 {
                     var trigger = a.isTrigger || b.isTrigger;
-                    var ours = a.gameObject.components.OfType<MonoBehaviour>().ToArray();
-                    var theirs = b.gameObject.components.OfType<MonoBehaviour>().ToArray();
                     if (Physics.Overlap(a, b))
                     {
                         if (!_touching.Add((a, b)))
@@ -554,8 +552,8 @@ namespace UnityEngine
                         }
                         if (trigger)
                         {
-                            Send(ours, "OnTriggerEnter", b);
-                            Send(theirs, "OnTriggerEnter", a);
+                            Tell(a, "OnTriggerEnter", b);
+                            Tell(b, "OnTriggerEnter", a);
                         }
                         else
                         {
@@ -566,18 +564,21 @@ namespace UnityEngine
                                 p = a.Closest(b.Closest(p));
                             }
                             var point = new[] { new ContactPoint { point = p } };
-                            Send(ours, "OnCollisionEnter", new Collision { transform = b.transform, contacts = point });
-                            Send(theirs, "OnCollisionEnter", new Collision { transform = a.transform, contacts = point });
+                            Tell(a, "OnCollisionEnter", new Collision { transform = b.transform, contacts = point });
+                            Tell(b, "OnCollisionEnter", new Collision { transform = a.transform, contacts = point });
                         }
                     }
                     else if (_touching.Remove((a, b)) && trigger)
                     {
-                        Send(ours, "OnTriggerExit", b);
-                        Send(theirs, "OnTriggerExit", a);
+                        Tell(a, "OnTriggerExit", b);
+                        Tell(b, "OnTriggerExit", a);
                     }
                 }
             }
         }
+
+        static void Tell(Component to, string message, object arg) =>
+            Send(to.gameObject.components.OfType<MonoBehaviour>().ToArray(), message, arg);
 
         // A pair whose object goes inactive is forgotten without a message.
         internal static void Forget(GameObject gameObject) =>
