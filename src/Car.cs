@@ -95,6 +95,9 @@ namespace Assets.Scripts.Game.Core
             _lastPos = Vector3.zero;
             _lastRotation = Quaternion.identity;
             _speed = _initSpeed;
+            // Clears the push and spin that the crash's explosion gave the rigidbody.
+            _rigidbody.velocity = Vector3.zero;
+            _rigidbody.angularVelocity = Vector3.zero;
 
             _leftTrailRenderer.Clear();
             _rightTrailRenderer.Clear();
@@ -295,8 +298,8 @@ namespace Assets.Scripts.Game.Core
             //修改特效的位置
             Vector3 effectPos = Vector3.zero;
             //获取碰撞器的长度
-            float z = _boxCollider.size.x;
-            // Effects sit behind the car by half the collider size on x, used here as the length.
+            float z = _boxCollider.size.z;
+            // Effects sit behind the car by half the collider's length (its size on z).
             effectPos.z -= z / 2f;
             //设置位置
             _effectsGameObject.transform.localPosition = effectPos;

@@ -194,6 +194,10 @@ public class GameTests
     {
         Play();
         Crash();
+        // The stand-in's explosion pushes nothing, so the push and spin it leaves are set here.
+        var body = Car.inst.GetComponent<Rigidbody>();
+        body.velocity = new Vector3(3, 1, 2);
+        body.angularVelocity = new Vector3(0, 4, 1);
         Wait(1.05f);
         var camera = CameraFollow.inst.transform;
         MenuUI.inst.OnClickStart();
@@ -207,6 +211,8 @@ public class GameTests
         Near(new Vector3(0.707f, 0, 0.707f), CarTransform.forward);
         Near(new Vector3(-7, 10, -7), camera.position, 0.5f);
         Assert.True(MainUI.inst._isShowScore);
+        Assert.Equal(Vector3.zero, body.velocity);
+        Assert.Equal(Vector3.zero, body.angularVelocity);
     }
 
     [Fact]
@@ -243,7 +249,7 @@ public class GameTests
         Near(mesh.bounds.size, box.size);
         Near(new Vector3(0, mesh.bounds.size.y / 2, 0), box.center);
         Near(Vector3.one * 0.7f, CarTransform.localScale);
-        Near(new Vector3(0, 0, -box.size.x / 2), Car.inst._effectsGameObject.transform.localPosition);
+        Near(new Vector3(0, 0, -box.size.z / 2), Car.inst._effectsGameObject.transform.localPosition);
         var left = Car.inst._leftTrailTransform.position;
         var right = Car.inst._rightTrailTransform.position;
         Assert.Equal(0.15f, left.y, 3);
