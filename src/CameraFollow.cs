@@ -33,7 +33,7 @@ namespace Assets.Scripts.Game.Core
             _initPos = _transform.position;
         }
 
-        public void RestPos()
+        public void ResetPos()
         {
             _transform.position = _initPos;
         }
@@ -41,7 +41,7 @@ namespace Assets.Scripts.Game.Core
         public void LateUpdate()
         {
             // Following stops when the run is not active, leaving the camera where the car crashed
-            // until RestPos returns it to its start position.
+            // until ResetPos returns it to its start position.
             if (GameManager.inst.IsRun())
             {
                 //让摄像头跟随小球的位置

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Game.Core
         public float _maxSpeed;
 
         /// <summary>
-        /// Starting speed recorded in Start so RestPos can undo the increases made by UpdateSpeed.
+        /// Starting speed recorded in Start so ResetPos can undo the increases made by UpdateSpeed.
         /// </summary>
         private float _initSpeed;
 
@@ -84,7 +84,7 @@ namespace Assets.Scripts.Game.Core
         
 
         //小车重置位置
-        public void RestPos()
+        public void ResetPos()
         {
             _transform.position = Vector3.zero;
             // The car always restarts heading at 45 degrees, which matches _isDirRight being
@@ -210,7 +210,7 @@ namespace Assets.Scripts.Game.Core
                     Vector3 pos = collision.contacts[0].point;
                     // Detaches the trails and pushes the car with random force, radius and upward
                     // lift so each crash looks different.
-                    Bmob(pos);
+                    Explode(pos);
                     //游戏结束
                     GameManager.inst.GameOver();
                 }
@@ -233,7 +233,7 @@ namespace Assets.Scripts.Game.Core
         }
 
         //爆炸
-        private void Bmob(Vector3 pos)
+        private void Explode(Vector3 pos)
         {
             _rigidbody.velocity = Vector3.zero;
             _rigidbody.AddExplosionForce(UnityEngine.Random.Range(200f, 500f), pos,
@@ -292,9 +292,6 @@ namespace Assets.Scripts.Game.Core
             {
                 _transform.localScale = Vector3.one;
             }
-            //获取Z轴方向 1或者是-1
-            float zDir = _transform.forward.z;
-
             //修改特效的位置
             Vector3 effectPos = Vector3.zero;
             //获取碰撞器的长度
@@ -322,11 +319,11 @@ namespace Assets.Scripts.Game.Core
             //碰撞器的宽度
             float width = _boxCollider.size.x;
             //碰撞器的长度
-            float heigth = _boxCollider.size.z;
+            float length = _boxCollider.size.z;
             //获取最下方的中心点
             center.y -= height / 2f;
             //获取向后一小段距离的中心点
-            center -= _transform.forward * (heigth / 3f);
+            center -= _transform.forward * (length / 3f);
             //轮胎的高度设置
             float trailHeight = 0.15f;
             //获取左侧轮胎的位置
@@ -338,8 +335,8 @@ namespace Assets.Scripts.Game.Core
             //设置轮胎的位置
             _leftTrailTransform.position = leftPos;
             _rightTrailTransform.position = rightPos;
-            _leftTrailTransform.rotation = Quaternion.Euler(0, 0, 0);
-            _rightTrailTransform.rotation = Quaternion.Euler(0, 0, 0);
+            _leftTrailTransform.rotation = Quaternion.identity;
+            _rightTrailTransform.rotation = Quaternion.identity;
             
         }
     }

@@ -474,8 +474,8 @@ namespace Assets.Scripts.Game.Core
         {
             ClearData();
             Player.inst.Clear();
-            CameraFollow.inst.RestPos();
-            Car.inst.RestPos();
+            CameraFollow.inst.ResetPos();
+            Car.inst.ResetPos();
             RandCreateMap();
 
             _screenState = ScreenState.Main;
@@ -533,8 +533,8 @@ namespace Assets.Scripts.Game.Core
         public void FHGame()
         {
             ClearData();
-            CameraFollow.inst.RestPos();
-            Car.inst.RestPos();
+            CameraFollow.inst.ResetPos();
+            Car.inst.ResetPos();
             RandCreateMap();
 
             _screenState = ScreenState.Main;
