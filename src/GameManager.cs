@@ -165,14 +165,14 @@ namespace Assets.Scripts.Game.Core
         /// <summary>
         /// Appends addCnt lines of one type in a row, each two offset steps past the previous line
         /// (about 2 units, since 0.707 is roughly 1/√2), and wraps them in a new Road. addCnt must
-        /// be at least 1, or testLine stays null and the road cannot be placed.
+        /// be at least 1, or middleLine stays null and the road cannot be placed.
         /// </summary>
         private Road AddLines(LineType type, bool isRight, int addCnt = 1)
         {
-            var initCnt = addCnt / 2;
+            var middleIndex = addCnt / 2;
             Line oldFirstLine = null;
             Line oldLastLine = null;
-            Line testLine = null;
+            Line middleLine = null;
 
             _tmpLines.Clear();
 
@@ -198,9 +198,9 @@ namespace Assets.Scripts.Game.Core
                     l._transform.position = _initPos;
                 }
 
-                if (i == initCnt)
+                if (i == middleIndex)
                 {
-                    testLine = l;
+                    middleLine = l;
                 }
 
                 if (type == LineType.One)
@@ -236,16 +236,16 @@ namespace Assets.Scripts.Game.Core
             {
                 if (isRight)
                 {
-                    newPos = testLine._transform.position - _rightDirOffset;
+                    newPos = middleLine._transform.position - _rightDirOffset;
                 }
                 else
                 {
-                    newPos = testLine._transform.position - _leftDirOffset;
+                    newPos = middleLine._transform.position - _leftDirOffset;
                 }
             }
             else
             {
-                newPos = testLine._transform.position;
+                newPos = middleLine._transform.position;
             }
 
             var size = 7f;
@@ -264,7 +264,7 @@ namespace Assets.Scripts.Game.Core
                 road._transform.localScale = new Vector3(size, 0.3f, size);
             }
 
-            road._transform.rotation = testLine._transform.rotation;
+            road._transform.rotation = middleLine._transform.rotation;
 
             if (type == LineType.Two)
             {
@@ -497,9 +497,9 @@ namespace Assets.Scripts.Game.Core
             // it and a rewarded video is already loaded. Otherwise the game-over menu is shown.
             Timers.inst.Add(1f, 1, (s) =>
             {
-                var cj = Param.inst.RandAdParams("isUseFH")
+                var canRevive = Param.inst.RandAdParams("isUseFH")
                     && AdManager.IsLoadedRewardedVideo();
-                if (cj)
+                if (canRevive)
                 {
                     MainUI.inst.ShowFHDialog();
                 }
@@ -553,7 +553,7 @@ namespace Assets.Scripts.Game.Core
         {
             // The map starts 15 right-diagonal steps behind the origin. AddLines uses this
             // position whenever _lastLine is null, which is true after ClearData.
-            _initPos = new Vector3(0f, 0f, 0f) - _rightDirOffset * 15f;
+            _initPos = Vector3.zero - _rightDirOffset * 15f;
             var ga1 = CreateGround();
             ga1.SetNewPos(Car.inst._transform.position);
             _groundList.Add(ga1);
@@ -620,8 +620,7 @@ namespace Assets.Scripts.Game.Core
                     Pools.Create("p_treepool", Resources.Load<GameObject>("Prefabs/Tree1"), 50, 200);
             }
 
-            var res = _treePool.Obtain().GetComponent<Tree>();
-            return res;
+            return _treePool.Obtain().GetComponent<Tree>();
         }
 
         private GameObjectPool _linePool;
@@ -671,19 +670,19 @@ namespace Assets.Scripts.Game.Core
             return line;
         }
 
-        private GameObjectPool _wallLinePool;
+        private GameObjectPool _wallPool;
 
         private Wall CreateWall()
         {
-            if (_wallLinePool == null)
+            if (_wallPool == null)
             {
-                _wallLinePool =
+                _wallPool =
                     Pools.Create("p_wallPool", Resources.Load<GameObject>("Prefabs/Wall"), 50, 200);
             }
 
-            var line = _wallLinePool.Obtain().GetComponent<Wall>();
-            line._transform.parent = _transform;
-            return line;
+            var wall = _wallPool.Obtain().GetComponent<Wall>();
+            wall._transform.parent = _transform;
+            return wall;
         }
 
         private GameObjectPool _groundPool;
@@ -699,8 +698,7 @@ namespace Assets.Scripts.Game.Core
                     Pools.Create("p_groundPool", Resources.Load<GameObject>("Prefabs/Ground"), 50, 200);
             }
 
-            var groud = _groundPool.Obtain().GetComponent<Ground>();
-            return groud;
+            return _groundPool.Obtain().GetComponent<Ground>();
         }
         #endregion
 
